@@ -19,7 +19,6 @@ namespace Modbus
         public bool setconnection(string port)
         {
             bool result = false;
-            Port.PortName = port;
             Port.BaudRate = 115200;
             Port.Parity = Parity.Even;
             Port.DataBits = 8;
@@ -29,6 +28,7 @@ namespace Modbus
             {
                 try
                 {
+                    Port.PortName = port;
                     Port.Open();
                     result = true;
                 }
@@ -43,6 +43,7 @@ namespace Modbus
                 try
                 {
                     Port.Close();
+                    Port.PortName = port;
                     Port.Open();
                     result = true;
                 }
