@@ -18,11 +18,6 @@ public class JobTests
         Assert.True(connected);
     }
 
-    static void WaitReply()
-    {
-        Assert.True(SpinWait.SpinUntil(() => Modbus_Master.Port.BytesToRead >= 6, 5000));
-    }
-
     /// <summary>
     /// Drops the reply still waiting, sends the frame and waits for the board's reply.
     /// </summary>
@@ -30,7 +25,7 @@ public class JobTests
     {
         master.readdata();
         Assert.True(master.Bus_send(slv, pin, fn, cmd));
-        WaitReply();
+        Assert.True(SpinWait.SpinUntil(() => Modbus_Master.Port.BytesToRead >= 6, 5000));
     }
 
     [Fact]
