@@ -140,8 +140,7 @@ namespace Modbus
 
         public string padingstring(string hex)
         {
-            string result = hex.PadLeft(2, '0');
-            return result;
+            return hex.PadLeft(2, '0');
         }
 
         /// <summary>
