@@ -99,40 +99,25 @@ namespace Modbus
                 case "G":
                     // The slave text is padded to two characters and then spaced per pair, so "7"
                     // becomes "07 ".
-                    if (m.getdataread(buffer, Regex.Replace(padingstring(slv), ".{2}", "$0 "), m.getfunction(cmd), Convert.ToInt32(pin_)))
-                        result = true;
-                    else
-                        result = false;
+                    result = m.getdataread(buffer, Regex.Replace(padingstring(slv), ".{2}", "$0 "), m.getfunction(cmd), Convert.ToInt32(pin_));
                     break;
 
                 case "X":
-                    if (m.getiodataread(buffer, Regex.Replace(padingstring(slv), ".{2}", "$0 "), m.getfunction(cmd), Convert.ToInt32(pin_)))
-                        result = true;
-                    else
-                        result = false;
+                    result = m.getiodataread(buffer, Regex.Replace(padingstring(slv), ".{2}", "$0 "), m.getfunction(cmd), Convert.ToInt32(pin_));
                     break;
 
                 case "S":
-                    if (m.read_sensor(buffer, Regex.Replace(padingstring(slv), ".{2}", "$0 "), m.getfunction(cmd), Convert.ToInt32(pin_)))
-                        result = true;
-                    else
-                        result = false;
+                    result = m.read_sensor(buffer, Regex.Replace(padingstring(slv), ".{2}", "$0 "), m.getfunction(cmd), Convert.ToInt32(pin_));
                     break;
 
                 // Command "02" goes to the same sensor check as "S".
                 case "02":
-                    if (m.read_sensor(buffer, Regex.Replace(padingstring(slv), ".{2}", "$0 "), m.getfunction(cmd), Convert.ToInt32(pin_)))
-                        result = true;
-                    else
-                        result = false;
+                    result = m.read_sensor(buffer, Regex.Replace(padingstring(slv), ".{2}", "$0 "), m.getfunction(cmd), Convert.ToInt32(pin_));
                     break;
 
                 // Any other command is checked without a pin.
                 default:
-                    if (m.setdataread(buffer, Regex.Replace(padingstring(slv), ".{2}", "$0 "), m.getfunction(cmd)))
-                        result = true;
-                    else
-                        result = false;
+                    result = m.setdataread(buffer, Regex.Replace(padingstring(slv), ".{2}", "$0 "), m.getfunction(cmd));
                     break;
             }
             return result;
