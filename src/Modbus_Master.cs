@@ -62,11 +62,7 @@ namespace Modbus
             {
                 // F7 bypasses decimal parsing and is sent as it stands; any other address must be
                 // a decimal string, e.g. "26" becomes "1A".
-                if (slv == "F7")
-                {
-                    slv = "F7";
-                }
-                else
+                if (slv != "F7")
                 {
                     slv = Convert.ToInt32(slv).ToString("X");
                 }
